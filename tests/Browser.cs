@@ -106,6 +106,14 @@ namespace Ixlelin.Tests
 			return Click(cCaption, 0, cFields);
 		}
 
+		/// <summary>Enters a currency as a user does: Add, fill the form, Save.</summary>
+		public Browser Add(string cCode, string cName, string cRate)
+		{
+			return Click("Add").Click("Save", "Txt_CCYRTBM_CCY_CODE", cCode, "Txt_CCYRTBM_CCY_NAME01", cName, "Txt_CCYRTBM_XCHG_RATE", cRate);
+		}
+
+		public string Code { get { return Field("Txt_CCYRTBM_CCY_CODE"); } }
+
 		public string Field(string cName)
 		{
 			string cValue;
