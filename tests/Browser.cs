@@ -93,7 +93,8 @@ namespace Ixlelin.Tests
 		public Browser Click(string cCaption, int iNth = 0, params string[] cFields)
 		{
 			Match objButton = Regex.Matches(Html, "<button type=\"submit\" (formaction|name)=\"([^\"]*)\"( value=\"([^\"]*)\")?>" + Regex.Escape(cCaption) + "</button>")
-				.Cast<Match>().ElementAt(iNth);
+				.Cast<Match>().ElementAtOrDefault(iNth);
+			if (objButton == null) throw new InvalidOperationException("no button " + cCaption + " in " + Html);
 			Dictionary<string, string> objFields = Fields();
 			for (int i = 0; i < cFields.Length; i += 2) objFields[cFields[i]] = cFields[i + 1];
 			string cAction = Decode(objButton.Groups[2].Value);
