@@ -43,8 +43,7 @@ public  class UID02183AUI : BaseAction
     UID02183AE _UID02183AE = _UID02183AV.Entity;
     if( cDefined_Code == "LOOKUP" )
     {
-      // An empty option means a lookup on the currency code alone; note that in that branch the
-      // saved "column" panel value is the lookup text itself, not a column name.
+      // An empty option means a lookup on the currency code alone.
       if( _UID02183AV.ZZWebOption != "" )
       {
         // The any-column option searches both the code and the name; the list is built as
@@ -74,7 +73,7 @@ public  class UID02183AUI : BaseAction
         _XEventArgs.Data[ "LOOKUP_DATA" ] = _UID02183AV.ZZLookup;
         _XEventArgs.Data[ "LOOKUP_COLUMN_NAME" ] = "CCY_CODE";
         _UID02183AV.ZZPanels[ "UID02183A", "lookup" ] = _UID02183AV.ZZLookup;
-        _UID02183AV.ZZPanels[ "UID02183A", "column" ] = _UID02183AV.ZZLookup;
+        _UID02183AV.ZZPanels[ "UID02183A", "column" ] = _UID02183AV.ZZWebOption;
       }
     }
     

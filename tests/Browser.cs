@@ -141,7 +141,7 @@ namespace Ixlelin.Tests
 		public List<string[]> List()
 		{
 			string cList = Regex.Match(Html, "<table class=\"list\">(.*?)</table>").Groups[1].Value;
-			return Regex.Matches(cList, "<tr( class=\"pointer\")?><td>.*?</td>(.*?)</tr>").Cast<Match>().Skip(1)
+			return Regex.Matches(cList, "<tr( class=\"pointer\")?><td>.*?</td>(.*?)</tr>").Cast<Match>()
 				.Select(m => new[] { m.Groups[1].Success ? "*" : "" }.Concat(Regex.Matches(m.Groups[2].Value, "<td>([^<]*)</td>")
 				.Cast<Match>().Select(c => Decode(c.Groups[1].Value))).ToArray()).ToList();
 		}
