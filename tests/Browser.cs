@@ -10,7 +10,7 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Configuration;
 using Ixlelin.UserPanel;
-using Mono.Data.Sqlite;
+using Dot.StreamObject;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -39,24 +39,7 @@ namespace Ixlelin.Tests
 
 		public static List<object[]> Sql(string cSQL, params object[] objValues)
 		{
-			using (SqliteConnection objConnection = new SqliteConnection(ConfigurationManager.ConnectionStrings["ixlelin"].ConnectionString))
-			{
-				objConnection.Open();
-				SqliteCommand objCommand = objConnection.CreateCommand();
-				objCommand.CommandText = cSQL;
-				for (int i = 0; i < objValues.Length; i++) objCommand.Parameters.AddWithValue("@p" + i, objValues[i]);
-				List<object[]> objRows = new List<object[]>();
-				using (SqliteDataReader objReader = objCommand.ExecuteReader())
-				{
-					while (objReader.Read())
-					{
-						object[] objRow = new object[objReader.FieldCount];
-						objReader.GetValues(objRow);
-						objRows.Add(objRow);
-					}
-				}
-				return objRows;
-			}
+			return new StreamContext("ixlelin").Query(cSQL, objValues);
 		}
 
 		/// <summary>Requests the page with this query, as a first visit.</summary>

@@ -6,7 +6,10 @@ using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Runtime.CompilerServices;
 using Mono.Data.Sqlite;
+
+[assembly: InternalsVisibleTo("UID02183A.Tests")]
 
 namespace Dot.StreamObject.DBAccess { }
 namespace Dot.StreamObject.Messager { }
@@ -14,7 +17,8 @@ namespace Dot.StreamObject.Messager { }
 namespace Dot.StreamObject
 {
 	/// <summary>
-	/// A connection to the database named in the connection strings. Writeable opens one connection
+	/// A connection to the database named in the connection strings: SQLite, through Mono.Data.Sqlite, in
+	/// place of the SQL Server the screen was written against. Writeable opens one connection
 	/// with a transaction; otherwise every command opens and closes its own connection.
 	/// </summary>
 	public class StreamContext
@@ -60,6 +64,7 @@ namespace Dot.StreamObject
 			_Transaction.Rollback();
 			_Transaction = null;
 			_Connection.Close();
+			_Connection = null;
 		}
 
 		/// <summary>Runs one statement with its values as parameters @p0, @p1, ...; rows are read whole.</summary>

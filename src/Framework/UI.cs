@@ -36,6 +36,7 @@ namespace Ixlelin.Framework.UI
 
 		/// <summary>Whether the control posts its value, and so takes Text from the request.</summary>
 		public virtual bool IsInput { get { return true; } }
+		public bool IsHidden { get { return STATUS_CODE == "HIDDEN" || InputType == "hidden"; } }
 		protected virtual string InputType { get { return "text"; } }
 
 		public bool IsEditable(string cVIEW_STATUS_CODE)
@@ -45,7 +46,7 @@ namespace Ixlelin.Framework.UI
 
 		public virtual void Render(HtmlTextWriter objWriter, string cVIEW_STATUS_CODE)
 		{
-			if (STATUS_CODE == "HIDDEN" || InputType == "hidden")
+			if (IsHidden)
 			{
 				Hidden(objWriter, Name, Text);
 				return;
@@ -235,8 +236,8 @@ namespace Ixlelin.Framework.UI
 		public void Render(HtmlTextWriter objWriter, string cVIEW_STATUS_CODE)
 		{
 			List<AComponent> objShown = Objects.OrderBy(o => o.Index).ToList();
-			foreach (AComponent objHidden in objShown.Where(o => o is WebHideBox || o.STATUS_CODE == "HIDDEN")) objHidden.Render(objWriter, cVIEW_STATUS_CODE);
-			RenderTable(objWriter, "form", objShown.Where(o => !(o is WebHideBox || o.STATUS_CODE == "HIDDEN")), cVIEW_STATUS_CODE);
+			foreach (AComponent objHidden in objShown.Where(o => o.IsHidden)) objHidden.Render(objWriter, cVIEW_STATUS_CODE);
+			RenderTable(objWriter, "form", objShown.Where(o => !o.IsHidden), cVIEW_STATUS_CODE);
 			RenderTable(objWriter, "auth", AuthObjects, cVIEW_STATUS_CODE);
 		}
 
