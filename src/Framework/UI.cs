@@ -41,7 +41,13 @@ namespace Ixlelin.Framework.UI
 
 		public bool IsEditable(string cVIEW_STATUS_CODE)
 		{
-			return STATUS_CODE.Split(',').Contains(cVIEW_STATUS_CODE == "" ? "VIEW" : cVIEW_STATUS_CODE);
+			return InStatus(STATUS_CODE, cVIEW_STATUS_CODE);
+		}
+
+		/// <summary>Whether the comma list of statuses holds the view status ("" counts as VIEW).</summary>
+		internal static bool InStatus(string cStatuses, string cVIEW_STATUS_CODE)
+		{
+			return cStatuses.Split(',').Contains(cVIEW_STATUS_CODE == "" ? "VIEW" : cVIEW_STATUS_CODE);
 		}
 
 		public virtual void Render(HtmlTextWriter objWriter, string cVIEW_STATUS_CODE)
@@ -410,8 +416,7 @@ namespace Ixlelin.Framework.UI
 				AComponent.Button(objWriter, objTab.Key, objTab.Key, "RETRIEVE:ACTIVETAB", "VIEW", "");
 			}
 			objWriter.Write("</div><div class=\"toolbar\">");
-			string cStatus = VIEW_STATUS_CODE == "" ? "VIEW" : VIEW_STATUS_CODE;
-			foreach (VContexts objButton in _ToolBar.Where(b => b["STATUS_CODE"].Split(',').Contains(cStatus)))
+			foreach (VContexts objButton in _ToolBar.Where(b => AComponent.InStatus(b["STATUS_CODE"], VIEW_STATUS_CODE)))
 			{
 				AComponent.Button(objWriter, UID_CODE, objButton["CAPTION"], objButton["EVENT_ARGS"], objButton["EVENT_STATUS"], "");
 			}
