@@ -274,6 +274,9 @@ public  class UID02183AUI : BaseAction
     // The view must be initialised first because the database name, event arguments, view status
     // and logon id are all read from it.
     _UID02183AV.OnInit( objHttpContext );
+    // The record list panel is the view's own, so the view status restored on ACTIVETAB decides
+    // the page the list shows.
+    oWebWxfPanel = _UID02183AV.ZZWxfPanel;
     DbName = _UID02183AV.DbName;
     DbName = _UID02183AV.DbName;
     ZZEventArgs = _UID02183AV.ZZEventArgs;

@@ -606,6 +606,13 @@ namespace Ixlelin.UserPanel
 				objWebPanels = value;
 			}
 		}
+		public WebCellsPanel ZZWxfPanel
+		{
+			get
+			{
+				return _WebCellsPanel;
+			}
+		}
 
 		public string DbName
 		{

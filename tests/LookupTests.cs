@@ -18,7 +18,7 @@ namespace Ixlelin.Tests
 		}
 
 		[Fact]
-		public void TheListPagesMarksTheShownRowAndPicksARow()
+		public void TheListPagesKeepsItsPageOnTheTabMarksTheShownRowAndPicksARow()
 		{
 			Browser objBrowser = Entered(Enumerable.Range(0, 20).SelectMany(i => new[] { "C" + i.ToString("00"), "Name " + i }).ToArray());
 			Assert.Equal(15, objBrowser.List().Count);
@@ -28,6 +28,7 @@ namespace Ixlelin.Tests
 
 			objBrowser.Click("2");
 			Assert.Equal(new[] { "C15", "C16", "C17", "C18", "C19" }, Codes(objBrowser));
+			Assert.Equal(new[] { "C15", "C16", "C17", "C18", "C19" }, Codes(objBrowser.Click("UID02183A")));
 			Assert.Equal("C00", objBrowser.Code);
 			Assert.Equal("C17", objBrowser.Click("Pick", 2).Code);
 			Assert.Equal("Name 17", objBrowser.Field("Txt_CCYRTBM_CCY_NAME01"));
