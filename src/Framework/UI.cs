@@ -318,6 +318,12 @@ namespace Ixlelin.Framework.UI
 			foreach (AttributeMapping objMapping in oZZQLite.AttributeMappings) Wxf.XDeclare(objMapping);
 			Wxf.XDeclareFinal();
 			ZZCOLUMN objZZCOLUMN = new ZZCOLUMN { Trans = Trans };
+			bool[] bKeys = new bool[Wxf.Columns.Length];
+			for (int i = 0; i < bKeys.Length; i++)
+			{
+				objZZCOLUMN.getDefault(Wxf.Columns[i].TableName, Wxf.Columns[i].ColumnName);
+				bKeys[i] = objZZCOLUMN.PK_COLUMN_BIT;
+			}
 			for (_RowCount = 0; !queryRows.EOF; _RowCount++, queryRows.MoveNext())
 			{
 				if (_RowCount < iFirst || _RowCount >= iFirst + PageSize) continue;
@@ -326,8 +332,7 @@ namespace Ixlelin.Framework.UI
 				for (int i = 0; i < Wxf.Columns.Length; i++)
 				{
 					Wxf[Wxf.Columns[i].Name] = queryRows[i];
-					objZZCOLUMN.getDefault(Wxf.Columns[i].TableName, Wxf.Columns[i].ColumnName);
-					if (objZZCOLUMN.PK_COLUMN_BIT) objKeys.Add(ZZGeneral.Base64Encoder(Wxf.Columns[i].ColumnName + "=" + queryRows[i]));
+					if (bKeys[i]) objKeys.Add(ZZGeneral.Base64Encoder(Wxf.Columns[i].ColumnName + "=" + queryRows[i]));
 				}
 				Wxf.PK_DATA = string.Join("|", objKeys);
 				Wxf.Update();
@@ -423,7 +428,7 @@ namespace Ixlelin.Framework.UI
 			objWriter.Write("</div><ul class=\"exceptions\">");
 			foreach (LogisticException objException in Exceptions)
 			{
-				objWriter.Write("<li>" + AComponent.Encode(objException.Name + " " + objException.Logistic + " " + objException.Refx) + "</li>");
+				objWriter.Write("<li>" + AComponent.Encode(objException.Message) + "</li>");
 			}
 			objWriter.Write("</ul>");
 			_Lookup.UID_CODE = UID_CODE;
