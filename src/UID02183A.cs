@@ -251,6 +251,7 @@ public  class UID02183AUI : BaseAction
     }
     catch( System.Exception objExceptionE )
     {
+      _UID02183AV.Exceptions.Add( new LogisticException( "UID02183A", objExceptionE.GetType().Name, objExceptionE.Message ) );
       ZZTrace.Error( ZFILE_NAME, objExceptionE );
       try
       {

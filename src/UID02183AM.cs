@@ -131,7 +131,7 @@ namespace Ixlelin.UserPanel
 
 			QueryRows queryRows = new QueryRows(base.Trans);
 			queryRows.CommandText = oZZQLite.SQLStatement;
-			queryRows.Top = 10;
+			queryRows.Top = objEventArgs.Top;
 			queryRows.Open();
 
 			Wxf objWxf = new Wxf();

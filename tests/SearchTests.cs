@@ -57,8 +57,8 @@ namespace Ixlelin.Tests
 			Assert.Equal(3, Search("GUEST").Wxf.Rows.Count);
 			Assert.Equal("USD", Search("GUEST", "CCYRTBM.CCY_NAME01", "dollar", "CCYRTBM.CCY_CODE", "us", "", "").Wxf.Rows.Single()["CCY_CODE"]);
 			Assert.Equal(3, Search("GUEST", "CCYRTBM.CCY_NAME01", "").Wxf.Rows.Count);
-			Enter(Enumerable.Range(0, 12).SelectMany(i => new[] { "C" + i.ToString("00"), "Name" }).ToArray());
-			Assert.Equal(10, Search("GUEST").Wxf.Rows.Count);
+			Enter(Enumerable.Range(0, 22).SelectMany(i => new[] { "C" + i.ToString("00"), "Name" }).ToArray());
+			Assert.Equal(20, Search("GUEST").Wxf.Rows.Count);
 		}
 	}
 }
