@@ -117,7 +117,7 @@ namespace Ixlelin.Tests
 
 		public string Exceptions
 		{
-			get { return Decode(Regex.Replace(Regex.Match(Html, "<ul class=\"exceptions\">(.*?)</ul>").Groups[1].Value, "<[^>]*>", ";")); }
+			get { return Decode(Regex.Replace(Regex.Match(Html, "<ul class=\"exceptions\">(.*?)</ul>", RegexOptions.Singleline).Groups[1].Value, "<[^>]*>", ";")); }
 		}
 
 		/// <summary>The record list's rows, each as its cells' texts; a marked row starts with "*".</summary>

@@ -52,7 +52,7 @@ namespace Ixlelin.Tests
 			Assert.Contains("XCHG_RATE DataMiss", Save(objBrowser, "EUR", "Euro", "abc").Exceptions);
 			Assert.Contains("CCY_CODE DataMiss", Save(objBrowser, "", "Euro", "1").Exceptions);
 			Browser.Sql("CREATE TRIGGER CCYRTBM_FULL BEFORE INSERT ON CCYRTBM BEGIN SELECT RAISE(ABORT, 'disk is full'); END");
-			Assert.Contains("disk is full</li>", Save(objBrowser, "EUR", "Euro", "1").Html);
+			Assert.Contains("disk is full", Save(objBrowser, "EUR", "Euro", "1").Exceptions);
 			Assert.Equal(1, Count());
 			Assert.Equal("US Dollar", Row("USD")[0]);
 		}
