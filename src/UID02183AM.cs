@@ -191,19 +191,19 @@ namespace Ixlelin.UserPanel
 			CriteriaRetrieve objStatement = new CriteriaRetrieve(typeof(CCYRTBMEntity));			
 			objStatement.Top = objEventArgs.Top;
 			objCondition = objStatement.NewCondition();
-			bool bool_desc = _Setting.getBoolean("ZZOrderByAsc", "YES");
+			bool bool_asc = _Setting.getBoolean("ZZOrderByAsc", "YES");
 			switch (objEventArgs.UDEF_CODE)
 			{
 				case "FIRST":			
-					objStatement.OrderBy("CCY_CODE", bool_desc);
+					objStatement.OrderBy("CCY_CODE", bool_asc);
 					break;
 				case "LAST":
-					objStatement.OrderBy("CCY_CODE", !bool_desc);
+					objStatement.OrderBy("CCY_CODE", !bool_asc);
 					break;
 				case "NEXT":
 					if (_Entity.P_DATA == "")
 					{
-						if (bool_desc)
+						if (bool_asc)
 						{
 							objCondition.GreaterThan("CCY_CODE", _Entity.CCY_CODE);
 						}
@@ -214,7 +214,7 @@ namespace Ixlelin.UserPanel
 					}
 					else
 					{
-						if (bool_desc)
+						if (bool_asc)
 						{
 							objCondition.GreaterThan("CCY_CODE", _Entity.P_DATA);
 						}
@@ -223,10 +223,10 @@ namespace Ixlelin.UserPanel
 							objCondition.LessThan("CCY_CODE", _Entity.P_DATA);
 						}
 					}	
-                    objStatement.OrderBy("CCY_CODE", bool_desc);
+                    objStatement.OrderBy("CCY_CODE", bool_asc);
                     break;
 				case "PREV":
-					if (bool_desc)
+					if (bool_asc)
                     {
                         objCondition.LessThan("CCY_CODE", _Entity.CCY_CODE);
 					}
@@ -234,10 +234,10 @@ namespace Ixlelin.UserPanel
 					{
 						objCondition.GreaterThan("CCY_CODE", _Entity.CCY_CODE);
 					}
-                    objStatement.OrderBy("CCY_CODE", !bool_desc);
+                    objStatement.OrderBy("CCY_CODE", !bool_asc);
                     break;
 				case "CANCEL":
-					objStatement.OrderBy("CCY_CODE", bool_desc);
+					objStatement.OrderBy("CCY_CODE", bool_asc);
 					break;
 				case "LOOKUP":
 					ZZTrace.Debug(ZFILE_NAME, "...LOOKUP_COLUMN_NAME...[" + objEventArgs.Data["LOOKUP_COLUMN_NAME"]);
@@ -261,7 +261,7 @@ namespace Ixlelin.UserPanel
 						}
 								
 					}
-					objStatement.OrderBy("CCY_CODE", bool_desc);
+					objStatement.OrderBy("CCY_CODE", bool_asc);
 
 					break;
 				case "ACTIVETAB":
@@ -269,7 +269,7 @@ namespace Ixlelin.UserPanel
 					{
 						objCondition.Equals("CCY_CODE", _Entity.CCY_CODE);
 					}
-					objStatement.OrderBy("CCY_CODE", bool_desc);
+					objStatement.OrderBy("CCY_CODE", bool_asc);
 
 					break;
 				default:
@@ -277,7 +277,7 @@ namespace Ixlelin.UserPanel
 					{
 						objCondition.Equals("CCY_CODE", _Entity.CCY_CODE);
 					}
-					objStatement.OrderBy("CCY_CODE", bool_desc);
+					objStatement.OrderBy("CCY_CODE", bool_asc);
 					break;
 			}
             _DataPermission.AccessCondition(objCondition);
