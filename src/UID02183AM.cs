@@ -136,9 +136,8 @@ namespace Ixlelin.UserPanel
 
 			Wxf objWxf = new Wxf();
 			objWxf.XDeclareStart();
-			foreach (AttributeMapping Item in oZZQLite.AttributeMappings)
+			foreach (AttributeMapping attrMapping in oZZQLite.AttributeMappings)
 			{
-				AttributeMapping attrMapping = Item;
 				objWxf.XDeclare(attrMapping);
 			}		
 			objWxf.XDeclareFinal();
@@ -152,9 +151,8 @@ namespace Ixlelin.UserPanel
 				
 				objWxf.AddNew();
 				int i = 0;
-				foreach (AttributeMapping Item in oZZQLite.AttributeMappings)
+				foreach (AttributeMapping attrMapping in oZZQLite.AttributeMappings)
 				{
-					AttributeMapping attrMapping = Item;
 					Value = queryRows[i];
 					objWxf[attrMapping.Name] = Value;
 
