@@ -240,22 +240,22 @@ namespace Ixlelin.UserPanel
 				case "LOOKUP":
 					ZZTrace.Debug(ZFILE_NAME, "...LOOKUP_COLUMN_NAME...[" + objEventArgs.Data["LOOKUP_COLUMN_NAME"]);
 					ZZTrace.Debug(ZFILE_NAME, "...LOOKUP_DATA...[" + objEventArgs.Data["LOOKUP_DATA"]);
-					string strTemp = objEventArgs.Data["LOOKUP_COLUMN_NAME"];
-					string strTempValue = objEventArgs.Data["LOOKUP_DATA"];
-					strTemp = strTemp + ";";
-					string[] strLookupName = strTemp.Split(';');
-					int strArrayLength = strLookupName.Length;
-					for(int i=0; i<strArrayLength; i++)
+					string strLookupColumns = objEventArgs.Data["LOOKUP_COLUMN_NAME"];
+					string strLookupData = objEventArgs.Data["LOOKUP_DATA"];
+					strLookupColumns = strLookupColumns + ";";
+					string[] strLookupName = strLookupColumns.Split(';');
+					int intArrayLength = strLookupName.Length;
+					for(int i=0; i<intArrayLength; i++)
 					{
 						string strLookupColumnName = strLookupName[i];
 						if (objEventArgs.Data.Count > 1)
 						{
 							Condition objLookupCondition = objCondition.NewCondition();
-							objLookupCondition.Expression(strLookupColumnName, strTempValue);
+							objLookupCondition.Expression(strLookupColumnName, strLookupData);
 						}
 						else
 						{
-							objCondition.Expression(strLookupColumnName, strTempValue);
+							objCondition.Expression(strLookupColumnName, strLookupData);
 						}
 								
 					}
