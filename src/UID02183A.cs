@@ -279,7 +279,6 @@ public  class UID02183AUI : BaseAction
     // the page the list shows.
     oWebWxfPanel = _UID02183AV.ZZWxfPanel;
     DbName = _UID02183AV.DbName;
-    DbName = _UID02183AV.DbName;
     ZZEventArgs = _UID02183AV.ZZEventArgs;
     ZZVIEW_STATUS_CODE = _UID02183AV.ZZVIEW_STATUS_CODE;
     _UID02183AM.ZZLOGON_ID = _UID02183AV.ZZLOGON_ID;
