@@ -93,7 +93,13 @@ namespace Ixlelin.Tests
 		/// <summary>Enters a currency as a user does: Add, fill the form, Save.</summary>
 		public Browser Add(string cCode, string cName, string cRate)
 		{
-			return Click("Add").Click("Save", "Txt_CCYRTBM_CCY_CODE", cCode, "Txt_CCYRTBM_CCY_NAME01", cName, "Txt_CCYRTBM_XCHG_RATE", cRate);
+			return Click("Add").Save(cCode, cName, cRate);
+		}
+
+		/// <summary>Fills the form and presses Save.</summary>
+		public Browser Save(string cCode, string cName, string cRate)
+		{
+			return Click("Save", "Txt_CCYRTBM_CCY_CODE", cCode, "Txt_CCYRTBM_CCY_NAME01", cName, "Txt_CCYRTBM_XCHG_RATE", cRate);
 		}
 
 		public string Code { get { return Field("Txt_CCYRTBM_CCY_CODE"); } }

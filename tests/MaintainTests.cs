@@ -36,23 +36,18 @@ namespace Ixlelin.Tests
 			Assert.Equal(new object[] { "New currency", "31.2345678", "ADMIN", "", "", 0L }, Row("TWD"));
 		}
 
-		private static Browser Save(Browser objBrowser, string cCode, string cName, string cRate)
-		{
-			return objBrowser.Click("Save", "Txt_CCYRTBM_CCY_CODE", cCode, "Txt_CCYRTBM_CCY_NAME01", cName, "Txt_CCYRTBM_XCHG_RATE", cRate);
-		}
-
 		[Fact]
 		public void SaveRefusesAnExistingCodeAndMissingValues()
 		{
 			Browser objBrowser = new Browser().Open("ZZLiveBlock=DEMO").Add("USD", "US Dollar", "1");
 			Assert.Contains("DataExist", objBrowser.Add("USD", "Other", "2").Exceptions);
 			Assert.Equal("ADDNEW", objBrowser.Field("ZZVIEW_STATUS_CODE"));
-			Assert.Contains("CCY_NAME01 DataMiss", Save(objBrowser, "EUR", " ", "1").Exceptions);
-			Assert.Contains("XCHG_RATE DataMiss", Save(objBrowser, "EUR", "Euro", "").Exceptions);
-			Assert.Contains("XCHG_RATE DataMiss", Save(objBrowser, "EUR", "Euro", "abc").Exceptions);
-			Assert.Contains("CCY_CODE DataMiss", Save(objBrowser, "", "Euro", "1").Exceptions);
+			Assert.Contains("CCY_NAME01 DataMiss", objBrowser.Save("EUR", " ", "1").Exceptions);
+			Assert.Contains("XCHG_RATE DataMiss", objBrowser.Save("EUR", "Euro", "").Exceptions);
+			Assert.Contains("XCHG_RATE DataMiss", objBrowser.Save("EUR", "Euro", "abc").Exceptions);
+			Assert.Contains("CCY_CODE DataMiss", objBrowser.Save("", "Euro", "1").Exceptions);
 			Browser.Sql("CREATE TRIGGER CCYRTBM_FULL BEFORE INSERT ON CCYRTBM BEGIN SELECT RAISE(ABORT, 'disk is full'); END");
-			Assert.Contains("disk is full", Save(objBrowser, "EUR", "Euro", "1").Exceptions);
+			Assert.Contains("disk is full", objBrowser.Save("EUR", "Euro", "1").Exceptions);
 			Assert.Equal(1, Count());
 			Assert.Equal("US Dollar", Row("USD")[0]);
 		}
